@@ -1,0 +1,13 @@
+using System.Runtime.CompilerServices;
+
+namespace ErrorLogging
+{
+    public static class DLog
+    {
+        /// <summary>
+        /// Created once per process on first use; construction creates the log file if it is
+        /// missing.
+        /// </summary>
+        public static readonly DLogger Logger = new DLogger();
+    }
+}
