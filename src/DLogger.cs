@@ -19,6 +19,7 @@ namespace ErrorLogging
         }
         public void Init()
         {
+            Directory.CreateDirectory(Path.GetDirectoryName(logPath));
             if (!File.Exists(logPath)) { File.Create(logPath).Dispose(); }
         }
 
