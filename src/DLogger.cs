@@ -37,11 +37,17 @@ namespace ErrorLogging
             using (Mutex mutex = new Mutex(false, Environment.MachineName + "-" + Environment.UserName))
             {
                 mutex.WaitOne();
-                File.AppendAllText(logPath, messageTemplate);
-                // The newline is a second append, so the mutex must stay held across both calls or
-                // lines from other writers could split a message from its newline.
-                File.AppendAllText(logPath, "\n");
-                mutex.ReleaseMutex();
+                try
+                {
+                    File.AppendAllText(logPath, messageTemplate);
+                    // The newline is a second append, so the mutex must stay held across both calls or
+                    // lines from other writers could split a message from its newline.
+                    File.AppendAllText(logPath, "\n");
+                }
+                finally
+                {
+                    mutex.ReleaseMutex();
+                }
             }
           
         }

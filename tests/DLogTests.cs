@@ -46,6 +46,26 @@ namespace ErrorLogging.Tests
             {
                 Assert.Single(lines, t);
             }
+
+            // A failed append, here on a file locked by another program, must still release the
+            // mutex, or the next writer finds it abandoned once the thread ends. The open handle
+            // stands for another process, which keeps the named mutex alive.
+            using (new Mutex(false, Environment.MachineName + "-" + Environment.UserName))
+            {
+                Exception failure = null;
+                var locked = new Thread(() =>
+                {
+                    using (new FileStream(LogPath, FileMode.Open, FileAccess.Read, FileShare.None))
+                    {
+                        failure = Record.Exception(() => logger.Write(DLogEventLevel.Error, "locked"));
+                    }
+                });
+                locked.Start();
+                locked.Join();
+                Assert.IsAssignableFrom<IOException>(failure);
+                logger.Write(DLogEventLevel.Error, "after the lock");
+            }
+            Assert.Equal("after the lock", File.ReadAllLines(LogPath).Last());
         }
 
         [Fact]
