@@ -111,8 +111,8 @@ namespace ErrorLogging
         /// </summary>
         public static List<DLogException> ToDLogExceptionList(this Exception ex)
         {
-            var List = new List<DLogException>();
-            List.Add(new DLogException()
+            var list = new List<DLogException>();
+            list.Add(new DLogException()
             {
                 Message = ex.Message,
                 StackTrace = ex.StackTrace,
@@ -121,10 +121,10 @@ namespace ErrorLogging
             // it is recorded.
             if (ex.InnerException != null && !string.IsNullOrEmpty(ex.InnerException.Message))
             {
-                List.AddRange(ToDLogExceptionList(ex.InnerException));
+                list.AddRange(ToDLogExceptionList(ex.InnerException));
             }
 
-            return List;
+            return list;
         }
     }
 
