@@ -1,5 +1,3 @@
-using System.Runtime.CompilerServices;
-
 namespace ErrorLogging
 {
     public static class DLog
